@@ -27,9 +27,8 @@ namespace AppServer
 
         public static void Main(string[] args)
         {
-            int port = args.Length > 0 ? int.Parse(args[0]) : 8523;
-            Start(port);
-            Console.WriteLine("Stand-in application server at net.tcp://localhost:" + port + "/KNmGruTrWCF");
+            ServiceHost host = Start(args.Length > 0 ? int.Parse(args[0]) : 8523);
+            Console.WriteLine("Stand-in application server at " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 
