@@ -53,6 +53,11 @@ public class AppServerComBridgeTests : IDisposable
 
         Assert.Equal(1, Login("", out dataOut, out error));
         Assert.Equal("Usuario requerido", error);
+
+        // The first call over a session whose server restarted times out: that login is no success.
+        host.Abort();
+        using (AppServerService.Start(port))
+            Assert.NotEqual(0, bridge.ProgramLogin(new object[] { "ADMIN" }, out dataOut, out error));
     }
 
     [Fact]

@@ -275,7 +275,7 @@ namespace ComBridge {
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return -1;
             }
             catch (Exception exe)
             {
