@@ -19,7 +19,7 @@ namespace AppServer
         public static ServiceHost Start(int port)
         {
             ServiceHost host = new ServiceHost(typeof(AppServerService));
-            host.AddServiceEndpoint(typeof(IAppServerService), new NetTcpBinding(SecurityMode.None),
+            host.AddServiceEndpoint(typeof(IAppServerService), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://localhost:" + port + "/KNmGruTrWCF");
             host.Open();
             return host;
