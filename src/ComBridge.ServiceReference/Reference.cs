@@ -1,6 +1,4 @@
 namespace ComBridge.ServiceReference {
-    using Midas;
-    using KactusDiscovery;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]

@@ -5,7 +5,6 @@ namespace ComBridge {
     using KactusDiscovery;
     using System.ServiceModel;
     using ComBridge.ServiceReference;
-    using System.Security.Cryptography;
 
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.AutoDual)]
