@@ -43,7 +43,7 @@ namespace ComBridge {
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object obj = null;
@@ -92,7 +92,7 @@ namespace ComBridge {
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object obj = null;
@@ -129,7 +129,7 @@ namespace ComBridge {
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, newData);
@@ -154,7 +154,7 @@ namespace ComBridge {
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -179,7 +179,7 @@ namespace ComBridge {
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -205,7 +205,7 @@ namespace ComBridge {
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException ce)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
