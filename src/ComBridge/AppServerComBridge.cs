@@ -32,8 +32,7 @@ namespace ComBridge {
         {
             try
             {
-                object obj = null;
-                obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (obj == null)
                     return System.DBNull.Value;
                 else
@@ -46,8 +45,7 @@ namespace ComBridge {
             catch (CommunicationException)
             {
                 InicializaServer();
-                object obj = null;
-                obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (obj == null)
                     return System.DBNull.Value;
                 else
@@ -73,7 +71,7 @@ namespace ComBridge {
                 Params = "";
             object[] paramsIn;
 
-            if (Params is System.Object[] && !(Params is System.DBNull))
+            if (Params is System.Object[])
                 paramsIn = (object[])Params;
             else
             {
@@ -82,8 +80,7 @@ namespace ComBridge {
             }
             try
             {
-                object obj = null;
-                obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramsIn,
+                object obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramsIn,
                 ref OwnerData);
                 Params = "";
                 return obj;
@@ -95,8 +92,7 @@ namespace ComBridge {
             catch (CommunicationException)
             {
                 InicializaServer();
-                object obj = null;
-                obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramsIn,
+                object obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramsIn,
     ref OwnerData);
                 Params = "";
                 return obj;
@@ -403,8 +399,7 @@ namespace ComBridge {
             try
             {
                 object[] newIn = (object[])pDataIN;
-                int result=com.GenerarRMT(newIn);
-                return result;
+                return com.GenerarRMT(newIn);
             }
 
             catch (FaultException ex)
