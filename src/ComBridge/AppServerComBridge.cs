@@ -262,8 +262,6 @@ namespace ComBridge {
             }
             catch (CommunicationException ce)
             {
-                if (((IClientChannel)com).State != CommunicationState.Opened)
-                    throw new COMException(ce.Message);
                 throw new COMException(ce.Message);
             }
             catch (TimeoutException ex)
