@@ -18,8 +18,8 @@ namespace ComBridge {
         private object g_data_out;
         private String g_Txterror;
         private String Message = @"El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
-        private String g_valueA;
-        private String g_valueB;
+        private String g_serverAddress;
+        private String g_serviceName;
 
 
 
@@ -475,16 +475,16 @@ namespace ComBridge {
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_serverAddress, g_serviceName);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string serverAddress, string serviceName)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<IAppServerService> wrapper = new ServiceWrapper<IAppServerService>(valueA, valueB);
+            g_serverAddress = serverAddress;
+            g_serviceName = serviceName;
+            ServiceWrapper<IAppServerService> wrapper = new ServiceWrapper<IAppServerService>(serverAddress, serviceName);
             com = wrapper.Channel;
         }
 

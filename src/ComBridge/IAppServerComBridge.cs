@@ -8,7 +8,7 @@ namespace ComBridge
     public interface IAppServerComBridge
     {
 
-        void Set_Appserver(string valueA, string valueB); 
+        void Set_Appserver(string serverAddress, string serviceName); 
 
         int ProgramLogin(Object p_data_in,
                          out Object p_data_out,

@@ -5,11 +5,11 @@ namespace KactusDiscovery
     // Opens the channel to a service published over net.tcp on the application server.
     public class ServiceWrapper<T>
     {
-        // valueA: the application server's host:port; valueB: the name the service is published under.
-        public ServiceWrapper(string valueA, string valueB)
+        // serverAddress: the application server's host:port; serviceName: the name the service is published under.
+        public ServiceWrapper(string serverAddress, string serviceName)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
-                new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+                new EndpointAddress("net.tcp://" + serverAddress + "/" + serviceName));
             Channel = factory.CreateChannel();
         }
 
